@@ -75,7 +75,7 @@ public class StoreTests
         Assert.False(AdManager.IsAdActive());
         AdManager.ShowInterstitial(CBLocation.GameOver);
         Assert.True(AdManager.IsAdActive());
-        UnityEngine.Engine.Step();
+        Engine.Step();
         Assert.False(AdManager.IsAdActive());
     }
 }

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -11,13 +13,25 @@ static class TestScene
     /// </summary>
     public static void Clear()
     {
-        foreach (Object obj in Resources.FindObjectsOfTypeAll(typeof(GameObject))) { Object.Destroy(obj); }
+        foreach (UnityEngine.Object obj in Resources.FindObjectsOfTypeAll(typeof(GameObject))) { UnityEngine.Object.Destroy(obj); }
         Run(1);
     }
 
     public static void Run(float seconds)
     {
-        for (float t = 0; t < seconds; t += UnityEngine.Engine.c_step) { UnityEngine.Engine.Step(); }
+        for (float t = 0; t < seconds; t += Engine.c_step) { Engine.Step(); }
+    }
+
+    /// <summary>
+    /// What the action prints.
+    /// </summary>
+    public static string Output(Action action)
+    {
+        TextWriter console = Console.Out;
+        StringWriter output = new StringWriter();
+        Console.SetOut(output);
+        try { action(); } finally { Console.SetOut(console); }
+        return output.ToString();
     }
 
     public static T Make<T>(string name) where T : Component
