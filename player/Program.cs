@@ -65,8 +65,8 @@ public class Program {
         return sprite;
     }
 
-    static BasePanel MakePanel<T>(string name) where T : BasePanel {
-        BasePanel panel = Make(name, null).AddComponent<T>();
+    static T MakePanel<T>(string name) where T : BasePanel {
+        T panel = Make(name, null).AddComponent<T>();
         s_panels.Add(panel);
         return panel;
     }
@@ -107,8 +107,8 @@ public class Program {
         iap.m_purchaseSuccessSFX = MelriLio_Enums.SFX.PURCHASE_SUCCESSFUL;
 
         BasePanel menu = MakePanel<BasePanel>("menu");
-        StorePanel store = (StorePanel)MakePanel<StorePanel>("store");
-        RateTheApp_Panel rate = (RateTheApp_Panel)MakePanel<RateTheApp_Panel>("rate prompt");
+        StorePanel store = MakePanel<StorePanel>("store");
+        RateTheApp_Panel rate = MakePanel<RateTheApp_Panel>("rate prompt");
         BasePanel noVideo = MakePanel<BasePanel>("no video");
         panels.m_panelGroups = new PanelGroup[] { new PanelGroup(), new PanelGroup() };
         panels.m_panelGroups[0].m_panels = new BasePanel[] { menu };
