@@ -159,7 +159,6 @@ namespace UnityEngine
             set { localPosition = m_parent == null ? value : value - m_parent.position; }
         }
 
-        public int childCount { get { return m_children.Count; } }
         public Transform GetChild(int index) { return m_children[index]; }
 
         public void SetParent(Transform parent, bool worldPositionStays)
