@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -8,7 +9,7 @@ public class SoundTests
     [Fact]
     public void LeaderboardsShowTheNewBestAfterASolvedLevel()
     {
-        System.Collections.Generic.List<string> commands = new System.Collections.Generic.List<string> { "play" };
+        List<string> commands = new List<string> { "play" };
         commands.AddRange(PlayerRun.Solution(1));
         commands.Add("leaderboards");
         Assert.Contains("Leaderboards:\n  YOUR_LEADERBOARD_ID: 2\n", new PlayerRun("", commands.ToArray()).Last);
