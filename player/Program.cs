@@ -181,8 +181,7 @@ public class Program {
     /// Interactable and in sight: on its open panel, or on the game screen while no panel covers it.
     /// </summary>
     static bool Shown(Control control) {
-        bool covered = false;
-        foreach (BasePanel panel in s_panels) { covered |= panel.IsActive(); }
+        bool covered = PanelManager.Instance.m_panelGroups[0].IsPanelActive() || PanelManager.Instance.m_panelGroups[1].IsPanelActive();
         return control.m_button.IsInteractable() && control.m_button.gameObject.activeSelf && (control.m_panel == null ? !covered : control.m_panel.IsActive());
     }
 
