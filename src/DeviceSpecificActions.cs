@@ -16,7 +16,7 @@ public class DeviceSpecificActions {
     }
 
     public static void RateApp() {
-        Application.OpenURL("market://details?id=com.MelriLio.FlipIt/");
+        Application.OpenURL("market://details?id=com.MelriLio.FlipIt");
     }
 
     /// <summary>

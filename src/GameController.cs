@@ -62,6 +62,7 @@ public class GameController : MonoBehaviour {
         m_lightGrid.CreateGrid(5, 8);
         // Resumes at the saved best level, which LevelComplete stores as the next level to play.
         m_level = ScoreManager.Instance.GetBestScore();
+        m_askForRates = PlayerPrefs.GetInt("AskForRates", 1);
         m_movesText.text = m_moveAllowance.ToString();
         m_levelText.text = m_level.ToString();
 	}

@@ -107,7 +107,7 @@ public class SoundManager : MonoBehaviour
 
                 if (m_claps[index].m_clip != null)
                 {
-                    m_instances[index] = PlayAudioClip(m_claps[index].m_clip, Vector3.zero, m_claps[index].m_volume, false, true);
+                    m_instances[index] = PlayAudioClip(m_claps[index].m_clip, Vector3.zero, m_claps[index].m_volume * m_sfxModifier, false, true);
                     
                     if(m_claps[index].pitchVariation)
                     {

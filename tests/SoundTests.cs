@@ -53,9 +53,10 @@ public class SoundTests
     }
 
     [Fact]
-    public void VoiceAskedForWhilePlayingIsQueuedByPriorityAndStartsWhenTheFirstEnds()
+    public void VoiceAskedForWhilePlayingIsQueuedByPriorityAndStartsWhenTheFirstEndsAtTheEffectsVolume()
     {
         SoundManager sound = MakeSoundManager();
+        sound.SetSFXVolume(0.5f);
         sound.PlaySpeech(SFX.BUTTON_PRESS, 1, false);
         sound.PlaySpeech(SFX.FLIP_TILE, 2, false);
         sound.PlaySpeech(SFX.UNDO_USED, 1, false);
@@ -64,6 +65,7 @@ public class SoundTests
         TestScene.Run(0.6f);
         Assert.False(sound.IsSoundEffectPlaying(SFX.BUTTON_PRESS));
         Assert.True(sound.IsSoundEffectPlaying(SFX.FLIP_TILE));
+        Assert.Equal(0.5f, Newest(SFX.FLIP_TILE).volume);
         Assert.False(sound.IsSoundEffectPlaying(SFX.UNDO_USED));
     }
 
