@@ -99,9 +99,9 @@ public class Program {
         PanelManager panels = Make("PanelManager", null).AddComponent<PanelManager>();
         Make("ScoreManager", null).AddComponent<ScoreManager>();
         SoundManager sound = Make("SoundManager", null).AddComponent<SoundManager>();
-        for (int i = 0; i < sound.m_claps.Length; ++i) {
-            sound.m_claps[i] = new SoundManager.tAudioElement();
-            sound.m_claps[i].m_clip = new AudioClip(((MelriLio_Enums.SFX)i).ToString(), c_clipLength);
+        for (int i = 0; i < sound.m_clips.Length; ++i) {
+            sound.m_clips[i] = new SoundManager.tAudioElement();
+            sound.m_clips[i].m_clip = new AudioClip(((MelriLio_Enums.SFX)i).ToString(), c_clipLength);
         }
         IAPManager iap = Make("IAPManager", null).AddComponent<IAPManager>();
         iap.m_purchaseSuccessSFX = MelriLio_Enums.SFX.PURCHASE_SUCCESSFUL;

@@ -25,7 +25,7 @@ public class SoundManager : MonoBehaviour
     /// <summary>
     /// Indexed by the SFX enum value, so the order set in the Inspector must match the enum.
     /// </summary>
-    public tAudioElement[] m_claps = new tAudioElement[(int)MelriLio_Enums.SFX.COUNT];
+    public tAudioElement[] m_clips = new tAudioElement[(int)MelriLio_Enums.SFX.COUNT];
     public float m_musicModifier = 1.0f;
     public float m_sfxModifier = 1.0f;
 
@@ -75,8 +75,8 @@ public class SoundManager : MonoBehaviour
 
         DontDestroyOnLoad(this);
 
-        m_instances = new AudioSource[m_claps.Length];
-        for(int i = 0; i < m_claps.Length; ++i)
+        m_instances = new AudioSource[m_clips.Length];
+        for(int i = 0; i < m_clips.Length; ++i)
         {
             m_instances[i] = null;
         }
@@ -102,14 +102,14 @@ public class SoundManager : MonoBehaviour
             {
                 int index = (int)m_QueueID;
 
-                if (index >= m_claps.Length)
+                if (index >= m_clips.Length)
                     return;
 
-                if (m_claps[index].m_clip != null)
+                if (m_clips[index].m_clip != null)
                 {
-                    m_instances[index] = PlayAudioClip(m_claps[index].m_clip, Vector3.zero, m_claps[index].m_volume * m_sfxModifier, false, true);
+                    m_instances[index] = PlayAudioClip(m_clips[index].m_clip, Vector3.zero, m_clips[index].m_volume * m_sfxModifier, false, true);
                     
-                    if(m_claps[index].pitchVariation)
+                    if(m_clips[index].pitchVariation)
                     {
                         float randPitch = UnityEngine.Random.Range(0.9f, 1.1f);
                         m_instances[index].pitch = randPitch;
@@ -148,38 +148,38 @@ public class SoundManager : MonoBehaviour
     {
         int index = (int)soundID;
 
-        if(index >= m_claps.Length)
+        if(index >= m_clips.Length)
         {
             Debugger.Print("Sound index out of range: " + index);
             return null;
         }
 
-        if (m_claps[index].m_clip != null)
+        if (m_clips[index].m_clip != null)
         {
-            //if this is the music instance being created... clames do not destroy on load to allow it to persist
+            //if this is the music instance being created... it does not destroy on load to allow it to persist
             if (soundID == m_musicID)
             {
-                m_instances[index] = PlayAudioClip(m_claps[index].m_clip, Vector3.zero, m_claps[index].m_volume * m_musicModifier, loop, pauseable);
+                m_instances[index] = PlayAudioClip(m_clips[index].m_clip, Vector3.zero, m_clips[index].m_volume * m_musicModifier, loop, pauseable);
                 DontDestroyOnLoad(m_instances[index]);
             }
             else if(m_bSFXEnabled)
             {
-                m_instances[index] = PlayAudioClip(m_claps[index].m_clip, Vector3.zero, m_claps[index].m_volume * m_sfxModifier, loop, pauseable);
+                m_instances[index] = PlayAudioClip(m_clips[index].m_clip, Vector3.zero, m_clips[index].m_volume * m_sfxModifier, loop, pauseable);
             }
             else
             {
-                m_instances[index] = PlayAudioClip(m_claps[index].m_clip, Vector3.zero, 0, loop, pauseable);
+                m_instances[index] = PlayAudioClip(m_clips[index].m_clip, Vector3.zero, 0, loop, pauseable);
                 return null;
             }
 
-            if(m_claps[index].pitchVariation)
+            if(m_clips[index].pitchVariation)
             {
                 float randPitch = UnityEngine.Random.Range(0.9f, 1.1f);
                 m_instances[index].pitch = randPitch;
             }
             else
             {
-                m_instances[index].pitch = m_claps[index].pitch;
+                m_instances[index].pitch = m_clips[index].pitch;
             }
             
             m_instances[index].loop = loop;
@@ -197,7 +197,7 @@ public class SoundManager : MonoBehaviour
     {
         int index = (int)soundID;
 
-        if (index >= m_claps.Length)
+        if (index >= m_clips.Length)
             return;
 
         bool bPlay = !m_bDisableAllVO;		// don't play if muted
@@ -213,11 +213,11 @@ public class SoundManager : MonoBehaviour
 
         if (bPlay)
         {
-            if (m_claps[index].m_clip != null)
+            if (m_clips[index].m_clip != null)
             {
-                m_instances[index] = PlayAudioClip(m_claps[index].m_clip, Vector3.zero, m_claps[index].m_volume * m_sfxModifier, false, true);
+                m_instances[index] = PlayAudioClip(m_clips[index].m_clip, Vector3.zero, m_clips[index].m_volume * m_sfxModifier, false, true);
 
-                if(m_claps[index].pitchVariation)
+                if(m_clips[index].pitchVariation)
                 {
                     // Voice clips vary pitch over 0.5 to 1.5, which is wider than the 0.9 to 1.1
                     // used for effects.
@@ -238,7 +238,7 @@ public class SoundManager : MonoBehaviour
     public void StopSoundEffect(MelriLio_Enums.SFX soundID, int duration)
     {
         int index = (int)soundID;
-        if(index >= m_claps.Length)
+        if(index >= m_clips.Length)
         {
             return;
         }
@@ -256,7 +256,7 @@ public class SoundManager : MonoBehaviour
     public bool IsSoundEffectPlaying(MelriLio_Enums.SFX soundID )
     {
         int index = (int)soundID;
-        if(index >= m_claps.Length)
+        if(index >= m_clips.Length)
         {
             return false;
         }
@@ -272,12 +272,12 @@ public class SoundManager : MonoBehaviour
     public void ChangeMusicVolume()
     {
         int index = (int)m_musicID;
-        if (index >= m_claps.Length)
+        if (index >= m_clips.Length)
             return;
 
         if (m_instances[index] != null)
         {
-            m_instances[index].volume = m_claps[index].m_volume * m_musicModifier;
+            m_instances[index].volume = m_clips[index].m_volume * m_musicModifier;
         }
     }
 
@@ -291,7 +291,7 @@ public class SoundManager : MonoBehaviour
             {
                 if (m_instances[i] != null)
                 {
-                    m_instances[i].volume = m_claps[i].m_volume * m_sfxModifier;
+                    m_instances[i].volume = m_clips[i].m_volume * m_sfxModifier;
                 }
             }
         }

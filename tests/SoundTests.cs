@@ -35,9 +35,9 @@ public class SoundTests
     {
         TestScene.Clear();
         SoundManager sound = TestScene.Make<SoundManager>("SoundManager");
-        for (int i = 0; i < sound.m_claps.Length; ++i) {
-            sound.m_claps[i] = new SoundManager.tAudioElement();
-            sound.m_claps[i].m_clip = new AudioClip(((SFX)i).ToString(), 0.5f);
+        for (int i = 0; i < sound.m_clips.Length; ++i) {
+            sound.m_clips[i] = new SoundManager.tAudioElement();
+            sound.m_clips[i].m_clip = new AudioClip(((SFX)i).ToString(), 0.5f);
         }
         sound.ToggleSFX(true);
         return sound;
