@@ -188,7 +188,6 @@ public class GameController : MonoBehaviour {
         time = 0;
         progress = 0;
         scale = Vector3.one;
-        Color color = m_wellDoneBanner.color;
         while (time < 0.25f) {
             time += Time.deltaTime;
             // The tween runs over 0.4 seconds but the loop stops at 0.25, so the banner is snapped

@@ -32,16 +32,16 @@ public class LightGrid : MonoBehaviour
         m_height = height;
 
         m_grid = new LightBlock[m_width, m_height];
-        Vector3 cameraPos = Vector3.zero;
+        Vector3 startPos = Vector3.zero;
 
         float blockSize = 113.6f;
 
         // Shifts the first block so the grid is centred. Example: width 5 gives an offset of -2 *
         // 113.6 = -227.2, so the middle column lands at 0.
-        cameraPos.x -= ((width - 1) / 2.0f) * blockSize;
-        cameraPos.y -= ((height - 1) / 2.0f) * blockSize;
+        startPos.x -= ((width - 1) / 2.0f) * blockSize;
+        startPos.y -= ((height - 1) / 2.0f) * blockSize;
 
-        Vector3 spawnPos = cameraPos;
+        Vector3 spawnPos = startPos;
 
         for(int x = 0; x < width; ++x)
         {
@@ -59,7 +59,7 @@ public class LightGrid : MonoBehaviour
             spawnPos.x += blockSize;
             // The column has been filled, so y goes back to the bottom row before the next column
             // starts.
-            spawnPos.y = cameraPos.y;
+            spawnPos.y = startPos.y;
         }
     }
     /// <summary>
